@@ -1,0 +1,4 @@
+namespace ZENLEREX.Win.Frm
+{
+    public enum OperationStateEvents { AddData, EditData, QueryData }
+}
