@@ -55,7 +55,7 @@ namespace ZENLEREX.Client.KQ
         }
         #endregion
 
-        private bool JudgeDate()
+        private bool? JudgeDate()
         {
             AccessDataSet SqlExecutor = new AccessDataSet();
             DataSet ds = SqlExecutor.CreatInDataSet("KQ_PunchImport_JudgeDate");
@@ -63,9 +63,13 @@ namespace ZENLEREX.Client.KQ
             DataSet OutDataSet = null;
             if (StaticVariable.sZENLEREXWebService.Execute(ds, ref OutDataSet))
             {
-                // Any returned row means records already exist for the chosen year and month; a
-                // failed call is treated as no existing records.
+                // Any returned row means records already exist for the chosen year and month.
                 if (OutDataSet.Tables["BaseSetDataTable"].Rows.Count > 0) return true;
+            }
+            else
+            {
+                MessageWindow.Show(OutDataSet.Tables["Exception"].Rows[0]["Message"].ToString().Trim(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Stop);
+                return null;
             }
             return false;
         }
@@ -82,7 +86,9 @@ namespace ZENLEREX.Client.KQ
 
             // The existence check runs before the import; declining the overwrite prompt returns
             // false and nothing is sent.
-            if (JudgeDate())
+            bool? Exists = JudgeDate();
+            if (Exists == null) return false;
+            if (Exists == true)
             {
                 if (MessageBox.Show("已经存在当前年月记录，是否覆盖？", StaticVariable.MessageBoxTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Information) != DialogResult.Yes)
                     return false;

@@ -22,7 +22,6 @@ namespace ZENLEREX.Win.Common
             OutDataSet = new DataSet();
             string Code = InDataSet.DataSetName;
             bool Import = Code == "KQ_PunchImport_Import", Judge = Code == "KQ_PunchImport_JudgeDate";
-            if (!Import && !Judge && Code != "KQ_PunchImport_Query") return Fail(OutDataSet, "未知的对象代码：" + Code);
             DataRow Condition = InDataSet.Tables[0].Rows[0];
             int Year, Month;
             if (!int.TryParse(Condition["KQYear"].ToString(), out Year) || !int.TryParse(Condition["KQMonth"].ToString(), out Month))

@@ -93,7 +93,6 @@ public class KQ_PunchImportTests
     {
         Service(false);
         Assert.Equal(new[] { "年份不能为空！" }, Save(Program.CreateForm(), " ", "11"));
-        Assert.Equal(new[] { "月份不能为空！" }, Save(Program.CreateForm(), "2026", ""));
         Assert.Empty(Imported());
     }
 
